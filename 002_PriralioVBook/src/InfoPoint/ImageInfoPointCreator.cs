@@ -1,4 +1,3 @@
-using Priralio.FileManagement;
 using System.Threading.Tasks;
 using UnityEngine;
 

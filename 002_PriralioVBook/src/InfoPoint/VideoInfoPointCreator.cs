@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Video;
-using Priralio.FileManagement;
 
 namespace Priralio.VBook.InfoPoint
 {
