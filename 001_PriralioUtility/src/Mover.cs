@@ -27,7 +27,8 @@ namespace Priralio.Utility
 
         public void MoveToObjectCurrentPosition()
         {
-            objectToMove = positionToMove;
+            objectToMove.position = positionToMove.position;
+            objectToMove.rotation = positionToMove.rotation;
         }
     }
 }
