@@ -168,9 +168,7 @@ namespace Priralio.VBook.Player
         public string Execute(string command)
         {
             string[] parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            Component component = parts.Length < 2 ? null : sceneObjects
-                .SelectMany(o => o.GetComponents<Component>())
-                .FirstOrDefault(c => c.GetType().Name == parts[0]);
+            Component component = parts.Length < 2 ? null : Find(parts[0]);
             MethodInfo method = component?.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == parts.Length - 2);
             if (method == null)
@@ -199,6 +197,14 @@ namespace Priralio.VBook.Player
             return output.Append(Screen()).ToString();
         }
 
+        /// <summary>
+        /// The scene's first component whose type has this name.
+        /// </summary>
+        public Component Find(string typeName)
+        {
+            return sceneObjects.SelectMany(o => o.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == typeName);
+        }
+
         public string Screen()
         {
             var screen = new StringBuilder();
@@ -213,7 +219,7 @@ namespace Priralio.VBook.Player
                 VideoPlayer video = point.GetComponentInChildren<VideoPlayer>();
                 Texture pointTexture = point.GetComponentInChildren<Renderer>().material.mainTexture;
                 string shows = video != null ? "video " + video.url : "picture " + (pointTexture == null ? "none" : pointTexture.width + "x" + pointTexture.height);
-                screen.AppendLine($"  {shows} at {point.position}");
+                screen.AppendLine($"  {shows} at {point.position} facing {point.rotation * Vector3.forward}");
             }
             screen.AppendLine("Locomotion input: " + (locomotionActions.enabled ? "enabled" : "disabled"));
             screen.AppendLine("Buttons: " + string.Join(", ", buttons.Select(b => b.Key + (b.Value.interactable ? " on" : " off"))));
