@@ -34,7 +34,7 @@ namespace UnityEngine
             }
         }
 
-        public float time { get; set; }
+        public float time { get; private set; }
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = currentClip != null;

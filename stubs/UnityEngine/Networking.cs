@@ -28,8 +28,7 @@ namespace UnityEngine.Networking
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
         private static readonly HttpClient client = new();

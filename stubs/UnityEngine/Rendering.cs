@@ -68,7 +68,7 @@ namespace UnityEngine
 
         public Material sharedMaterial
         {
-            get => instance ?? shared;
+            get => shared;
             set
             {
                 shared = value;
@@ -79,11 +79,7 @@ namespace UnityEngine
         /// <summary>
         /// The first use gives this renderer its own copy of the material.
         /// </summary>
-        public Material material
-        {
-            get => instance ??= shared == null ? new Material() : new Material(shared);
-            set => sharedMaterial = value;
-        }
+        public Material material => instance ??= shared == null ? new Material() : new Material(shared);
     }
 
     public class Sprite : Object
