@@ -3,6 +3,7 @@
 // unity3d/<program> under the user's local data folder; PlayerPrefs live in PlayerPrefs.json there,
 // written on each change. Log messages go to standard error.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -85,8 +86,37 @@ namespace UnityEngine
         private static readonly JsonSerializerOptions options = new() { IncludeFields = true };
 
         /// <summary>
-        /// Fills the public fields by name.
+        /// Fills the public fields by name; as Unity's serializer, leaves no [Serializable] class field
+        /// null, however deep.
         /// </summary>
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+        public static T FromJson<T>(string json)
+        {
+            T result = JsonSerializer.Deserialize<T>(json, options);
+            FillTree(result);
+            return result;
+        }
+
+        private static void FillTree(object target)
+        {
+            if (target is IList list)
+            {
+                foreach (object item in list)
+                {
+                    if (item != null)
+                    {
+                        FillTree(item);
+                    }
+                }
+                return;
+            }
+            Engine.Fill(target);
+            foreach (FieldInfo field in Engine.SerializedFields(target.GetType()))
+            {
+                if (field.FieldType.IsClass && field.FieldType != typeof(string) && field.GetValue(target) is object value)
+                {
+                    FillTree(value);
+                }
+            }
+        }
     }
 }
