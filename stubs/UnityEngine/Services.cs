@@ -98,14 +98,15 @@ namespace UnityEngine
 
         private static void FillTree(object target)
         {
+            if (target == null)
+            {
+                return;
+            }
             if (target is IList list)
             {
                 foreach (object item in list)
                 {
-                    if (item != null)
-                    {
-                        FillTree(item);
-                    }
+                    FillTree(item);
                 }
                 return;
             }
