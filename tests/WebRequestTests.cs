@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using Priralio.Library;
 using Priralio.Utility;
@@ -45,6 +46,10 @@ namespace Priralio.Tests
 
             Task<string> slow = handler.CallGetWebRequest(server.Url + "slow");
             Engine.RunUntil(() => false, 0.2);
+            // The poll's delay ends between frames, so its next pass waits for the main thread;
+            // enough pool threads let the delay's timer fire during the sleep.
+            ThreadPool.SetMinThreads(16, 16);
+            Thread.Sleep(100);
             handler.CancelWebRequests();
             Assert.Null(Await(slow));
             Assert.Equal("hello", Await(handler.CallGetWebRequest(server.Url + "text")));

@@ -42,15 +42,16 @@ namespace Priralio.Utility
                     // SendWebRequest is polled rather than awaited directly because the operation
                     // is not a Task.
                     var operation = webRequest.SendWebRequest();
+                    // The token is taken once, so a pass that runs after CancelWebRequests still
+                    // checks the cancelled source, not the fresh one.
+                    var cancellationToken = cancellationTokenSource.Token;
 
                     // Wait for the request to complete
                     while (!operation.isDone)
                     {
-                        // The field is read on each pass, so it is the current source at that
-                        // moment that gets checked.
-                        cancellationTokenSource.Token.ThrowIfCancellationRequested();
+                        cancellationToken.ThrowIfCancellationRequested();
                         // Cancelling also ends this delay early with OperationCanceledException.
-                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationTokenSource.Token);
+                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationToken);
                     }
 
                     // Stop the stopwatch when the request completes
@@ -94,12 +95,13 @@ namespace Priralio.Utility
                     stopwatch.Start();
 
                     var operation = webRequest.SendWebRequest();
+                    var cancellationToken = cancellationTokenSource.Token;
 
                     // Wait for the request to complete
                     while (!operation.isDone)
                     {
-                        cancellationTokenSource.Token.ThrowIfCancellationRequested();
-                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationTokenSource.Token);
+                        cancellationToken.ThrowIfCancellationRequested();
+                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationToken);
                     }
 
                     // Stop the stopwatch when the request completes
@@ -142,12 +144,13 @@ namespace Priralio.Utility
                     stopwatch.Start();
 
                     var operation = webRequest.SendWebRequest();
+                    var cancellationToken = cancellationTokenSource.Token;
 
                     // Wait for the request to complete
                     while (!operation.isDone)
                     {
-                        cancellationTokenSource.Token.ThrowIfCancellationRequested();
-                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationTokenSource.Token);
+                        cancellationToken.ThrowIfCancellationRequested();
+                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationToken);
                     }
 
                     // Stop the stopwatch when the request completes
@@ -190,12 +193,13 @@ namespace Priralio.Utility
                     stopwatch.Start();
 
                     var operation = webRequest.SendWebRequest();
+                    var cancellationToken = cancellationTokenSource.Token;
 
                     // Wait for the request to complete
                     while (!operation.isDone)
                     {
-                        cancellationTokenSource.Token.ThrowIfCancellationRequested();
-                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationTokenSource.Token);
+                        cancellationToken.ThrowIfCancellationRequested();
+                        await Task.Delay(DELAY_IN_MILLISECONDS, cancellationToken);
                     }
 
                     // Stop the stopwatch when the request completes
