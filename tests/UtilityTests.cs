@@ -197,6 +197,8 @@ namespace Priralio.Tests
             Assert.True(checker.IsSameVersion($"{running.Major - 1}.99", true));
             Assert.False(checker.IsSameVersion($"{running.Major + 1}.0"));
             Assert.False(checker.IsSameVersion("1", true));
+            Assert.False(checker.IsSameVersion("1.a", true));
+            Assert.False(checker.IsSameVersion("1.99999999999", true));
 
             var text = new GameObject().AddComponent<TMP_Text>();
             TestFiles.Make<BuildVersionVisualizer>("version", text);

@@ -15,7 +15,8 @@ namespace Priralio.Utility
             try
             {
                 // System.Version compares part by part as numbers, so 1.2.0 is older than 1.10 (2
-                // < 10). A single part such as "1" throws ArgumentException.
+                // < 10). A single part such as "1" throws ArgumentException, a part such as "a" or one
+                // too large for an int throws FormatException or OverflowException.
                 System.Version v1 = new System.Version(actualVersion);
                 System.Version v2 = new System.Version(version);
 
@@ -38,7 +39,7 @@ namespace Priralio.Utility
                     return true;
                 }
             }
-            catch (System.ArgumentException e)
+            catch (System.Exception e) when (e is System.ArgumentException || e is System.FormatException || e is System.OverflowException)
             {
                 if (debug)
                 {
