@@ -21,7 +21,7 @@ namespace Priralio.Library
 
         private async Task<Texture2D> DownloadSkybox()
         {
-            Texture2D tmpSkyboxDefault = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+            Texture2D tmpSkyboxDefault = null;
 
             // An empty, relative or malformed address skips the request and uses the default
             // image.
