@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Priralio.VBook;
 using Priralio.VBook.Player;
 using UnityEngine;
@@ -118,6 +119,21 @@ namespace Priralio.Tests
             Assert.Contains("Scene: Castle | 4/4", fourth);
             Assert.Contains("Panorama: 80x40", fourth);
             Assert.Contains("Music: no clip", fourth);
+        }
+
+        [Fact]
+        public void QuickSceneChangesSpawnEachVideoPointOnce()
+        {
+            string Points(params string[] files) => string.Join(", ", files.Select(file => $$"""{ "multimediaPath": "walk/{{file}}" }"""));
+            string walk = TestFiles.Book(books, "walk", $$"""
+                { "vbookID": "walk-1", "data": { "vbookScenes": [ { "infoPoints": [{{Points("a.mp4", "b.mp4")}}] }, { "infoPoints": [{{Points("c.mp4", "d.mp4")}}] } ] } }
+                """, ("a.mp4", new byte[8]), ("b.mp4", new byte[8]), ("c.mp4", new byte[8]), ("d.mp4", new byte[8]));
+            var scene = new VBookPlayerScene();
+            scene.Execute("VBOStateHandler InitializeVBO " + walk);
+            var navigation = (SceneStateHandler)scene.Find("SceneStateHandler");
+            navigation.NextScene();
+            navigation.PreviousScene();
+            Assert.Contains("Info points: 2\n", scene.Execute("SceneStateHandler IsLastScene"));
         }
 
         [Fact]

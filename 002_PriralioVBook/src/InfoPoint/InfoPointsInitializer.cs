@@ -15,6 +15,8 @@ namespace Priralio.VBook.InfoPoint{
         /// </summary>
         [SerializeField, Self] private InterfaceRef<IInfoPointHandler> infoPointHandler;
 
+        private int sceneChanges;
+
         private void OnValidate() {
             SceneRefAttributeValidator.ValidateRefs(this);
         }
@@ -29,13 +31,16 @@ namespace Priralio.VBook.InfoPoint{
         }
 
         private async void OnSceneChanged(VBookScene _){
+            sceneChanges++;
             // Old points are removed before spawning, so each scene shows only its own.
             infoPointHandler.Value.DeleteInfoPoints();
             await SpawnInfoPoints();
         }
 
         private async Task SpawnInfoPoints(){
-            for (int i = 0; i < vbookSceneSO.scene.Value.infoPoints.Count; i++)
+            // A later scene change ends this loop, so it never goes on over the next scene's list.
+            int sceneChange = sceneChanges;
+            for (int i = 0; i < vbookSceneSO.scene.Value.infoPoints.Count && sceneChange == sceneChanges; i++)
             {
                 await infoPointHandler.Value.CreateInfoPoint(Path.Combine(Application.persistentDataPath, vbookSceneSO.scene.Value.infoPoints[i].multimediaPath), vbookSceneSO.scene.Value.infoPoints[i].position);
             }
