@@ -122,18 +122,19 @@ namespace Priralio.Tests
         }
 
         [Fact]
-        public void QuickSceneChangesSpawnEachVideoPointOnce()
+        public void VideoPointsSpawnOnceEachPastAFailedVideoAndQuickSceneChanges()
         {
             string Points(params string[] files) => string.Join(", ", files.Select(file => $$"""{ "multimediaPath": "walk/{{file}}" }"""));
             string walk = TestFiles.Book(books, "walk", $$"""
-                { "vbookID": "walk-1", "data": { "vbookScenes": [ { "infoPoints": [{{Points("a.mp4", "b.mp4")}}] }, { "infoPoints": [{{Points("c.mp4", "d.mp4")}}] } ] } }
+                { "vbookID": "walk-1", "data": { "vbookScenes": [ { "infoPoints": [{{Points("a.mp4", "missing.mp4", "b.mp4")}}] }, { "infoPoints": [{{Points("c.mp4", "d.mp4")}}] } ] } }
                 """, ("a.mp4", new byte[8]), ("b.mp4", new byte[8]), ("c.mp4", new byte[8]), ("d.mp4", new byte[8]));
             var scene = new VBookPlayerScene();
-            scene.Execute("VBOStateHandler InitializeVBO " + walk);
+            Assert.Contains("Info points: 3\n", scene.Execute("VBOStateHandler InitializeVBO " + walk));
             var navigation = (SceneStateHandler)scene.Find("SceneStateHandler");
             navigation.NextScene();
             navigation.PreviousScene();
-            Assert.Contains("Info points: 2\n", scene.Execute("SceneStateHandler IsLastScene"));
+            Assert.Contains("Info points: 3\n", scene.Execute("SceneStateHandler IsLastScene"));
+            Assert.Equal(0, Engine.PendingOperations);
         }
 
         [Fact]

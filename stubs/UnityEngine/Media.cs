@@ -1,7 +1,8 @@
 // Stand-in for Unity's audio and video components (AudioClip, AudioSource, VideoPlayer). No sound
 // or picture is played: a clip has the length that NLayer reads from the MP3, an AudioSource's time
 // advances by the fixed step each frame while it plays, and a VideoPlayer is prepared on a later
-// frame when its url names a file that exists.
+// frame when its url names a file that exists, else reports an error then; a destroyed one does
+// neither.
 using System.IO;
 using UnityEngine.Video;
 
@@ -71,17 +72,27 @@ namespace UnityEngine.Video
     public class VideoPlayer : Component
     {
         public delegate void EventHandler(VideoPlayer source);
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
         public event EventHandler prepareCompleted;
+        public event ErrorEventHandler errorReceived;
 
         public string url { get; set; }
 
         public void Prepare()
         {
-            if (File.Exists(url))
+            bool found = File.Exists(url);
+            Engine.Post(() =>
             {
-                Engine.Post(() => prepareCompleted?.Invoke(this));
-            }
+                if (this && found)
+                {
+                    prepareCompleted?.Invoke(this);
+                }
+                else if (this)
+                {
+                    errorReceived?.Invoke(this, "Can't open " + url);
+                }
+            });
         }
     }
 }

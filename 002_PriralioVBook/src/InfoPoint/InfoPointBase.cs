@@ -21,7 +21,7 @@ namespace Priralio.VBook.InfoPoint{
             infoPoint.transform.rotation = rotation;
         }
 
-        public void DeleteInfoPoints(){
+        public virtual void DeleteInfoPoints(){
             for (int i = 0; i < infoPointPrefabs.Count; i++)
             {
                 Destroy(infoPointPrefabs[i]);

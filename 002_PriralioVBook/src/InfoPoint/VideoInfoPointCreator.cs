@@ -6,6 +6,8 @@ namespace Priralio.VBook.InfoPoint
 {
     public class VideoInfoPointCreator : InfoPointBaseVideo, IInfoPointHandler
     {
+        private TaskCompletionSource<bool> preparing;
+
         public async Task CreateInfoPoint(string filePath, Vector3 position)
         {
             // Only .mp4 paths produce a video point; other files are skipped.
@@ -33,9 +35,17 @@ namespace Priralio.VBook.InfoPoint
             await WaitUntilPrepared(player);
         }
 
+        public override void DeleteInfoPoints()
+        {
+            base.DeleteInfoPoints();
+            // A destroyed player reports nothing, so the wait for the point being prepared ends here.
+            preparing?.TrySetResult(false);
+        }
+
         private Task WaitUntilPrepared(VideoPlayer videoPlayer)
         {
             TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
+            preparing = tcs;
 
             // Declared before assignment so the lambda can unsubscribe itself.
             VideoPlayer.EventHandler onPrepared = null;
@@ -47,6 +57,8 @@ namespace Priralio.VBook.InfoPoint
                 tcs.SetResult(true);
             };
             videoPlayer.prepareCompleted += onPrepared;
+            // A file that can't be prepared ends the wait too, so the points after it still spawn.
+            videoPlayer.errorReceived += (source, message) => tcs.TrySetResult(false);
 
             return tcs.Task;
         }
