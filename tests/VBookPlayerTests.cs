@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Priralio.VBook;
 using Priralio.VBook.Player;
 using UnityEngine;
@@ -104,7 +105,10 @@ namespace Priralio.Tests
         public void ASceneChangeReplacesTheViewsAndIgnoresUnsupportedOrOutsideMedia()
         {
             var scene = OpenTale();
+            var points = (Transform)typeof(VBookPlayerScene).GetField("infoPoints", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+            Material picture = points.GetChild(0).GetComponentInChildren<Renderer>().material;
             string second = scene.Execute("SceneStateHandler NextScene");
+            Assert.False(picture || picture.mainTexture);
             Assert.Contains("Book: Tale | Scene: River | 2/4", second);
             Assert.Contains("Panorama: 80x40, still", second);
             Assert.Contains("Narration: no clip | Music: no clip", second);

@@ -44,5 +44,18 @@ namespace Priralio.VBook.InfoPoint
             renderer.material.mainTexture = texture2D;
             return Task.CompletedTask;
         }
+
+        public override void DeleteInfoPoints()
+        {
+            // Each point's own material copy and its texture go with the point, or they would stay
+            // in memory.
+            for (int i = 0; i < infoPointPrefabs.Count; i++)
+            {
+                Material material = infoPointPrefabs[i].GetComponentInChildren<Renderer>().material;
+                Destroy(material.mainTexture);
+                Destroy(material);
+            }
+            base.DeleteInfoPoints();
+        }
     }
 }
