@@ -58,6 +58,7 @@ namespace Priralio.VBook
             // Cleared first so a scene with no valid audio does not keep playing the previous
             // clip.
             audiobookSource.clip = null;
+            VBookScene scene = vbookSceneSO.scene.Value;
 
             // The combined path is never empty, so an empty scene path falls through to the folder
             // and extension checks.
@@ -75,15 +76,20 @@ namespace Priralio.VBook
             // Only .mp3 is loaded; other formats leave the clip null.
             if (FileFormatValidator.IsFileFormat(audioBookPath, new[] { ".mp3" }))
             {
-                // With quick scene changes, an older load may finish last and overwrite a newer
-                // clip.
-                audiobookSource.clip = await webRequestHandler.CallAudioclipWebRequest("file://" + audioBookPath, AudioType.MPEG);
+                // With quick scene changes, an older load may finish last: its clip is dropped
+                // unless its scene is still the current one.
+                AudioClip clip = await webRequestHandler.CallAudioclipWebRequest("file://" + audioBookPath, AudioType.MPEG);
+                if (scene == vbookSceneSO.scene.Value)
+                {
+                    audiobookSource.clip = clip;
+                }
             }
         }
 
         private async Task LoadMusic()
         {
             musicSource.clip = null;
+            VBookScene scene = vbookSceneSO.scene.Value;
             string musicPath = Path.Combine(Application.persistentDataPath, vbookSceneSO.scene.Value.sceneMusic.musicPath);
             if (string.IsNullOrEmpty(musicPath))
             {
@@ -95,8 +101,12 @@ namespace Priralio.VBook
             }
             if (FileFormatValidator.IsFileFormat(musicPath, new[] { ".mp3" }))
             {
-                // Same ordering issue as the audiobook: the last load to finish wins.
-                musicSource.clip = await webRequestHandler.CallAudioclipWebRequest("file://" + musicPath, AudioType.MPEG);
+                // As for the audiobook, a load for a scene that is no longer current is dropped.
+                AudioClip clip = await webRequestHandler.CallAudioclipWebRequest("file://" + musicPath, AudioType.MPEG);
+                if (scene == vbookSceneSO.scene.Value)
+                {
+                    musicSource.clip = clip;
+                }
             }
         }
 
