@@ -91,13 +91,17 @@ namespace Priralio.VBook
         private void ReadModelFromVbo()
         {
             string fileName = Path.GetFileNameWithoutExtension(vboPath.value);
-            // A missing structure file leaves the previous model in place and raises no change
-            // event.
+            // A missing or unreadable structure file leaves the previous model in place and raises
+            // no change event.
             if (!VboReader.VboFileExists(fileName))
             {
                 return;
             }
-            vbookModel.model.Set(VboReader.ReadJsonFile<VBookModel>(fileName));
+            VBookModel model = VboReader.ReadJsonFile<VBookModel>(fileName);
+            if (model != null)
+            {
+                vbookModel.model.Set(model);
+            }
         }
 
         private void UnzipFile(string zipPath, string extractPath)
