@@ -10,7 +10,7 @@ namespace Priralio.Utility
         public static T GetOrAdd<T>(this GameObject gameObject) where T : Component
         {
             T component = gameObject.GetComponent<T>();
-            if (!(bool)component)
+            if (!component)
                 component = gameObject.AddComponent<T>();
             return component;
         }
