@@ -21,19 +21,19 @@ namespace Priralio.Library
 
         private async Task<Texture2D> DownloadSkybox()
         {
-            Texture2D tmpSkyboxDefault = null;
+            Texture2D downloadedSkybox = null;
 
             // An empty, relative or malformed address skips the request and uses the default
             // image.
             if (UriValidator.IsUrlValid(skyboxUri.value))
             {
-                tmpSkyboxDefault = await CallTextureWebRequest(skyboxUri.value);
+                downloadedSkybox = await CallTextureWebRequest(skyboxUri.value);
 
                 // CallTextureWebRequest returns null on a network error, protocol error or
                 // cancellation, so null also means fall back.
-                if (tmpSkyboxDefault != null)
+                if (downloadedSkybox != null)
                 {
-                    return tmpSkyboxDefault;
+                    return downloadedSkybox;
                 }
             }
 
