@@ -97,12 +97,11 @@ namespace Priralio.VBook
         }
 
         /// <summary>
-        /// True selects the active image and false the initial one, the reverse of what the
-        /// parameter name suggests.
+        /// True selects the active image and false the initial one.
         /// </summary>
-        public void SetMovementImageState(bool initialImage)
+        public void SetMovementImageState(bool activeImage)
         {
-            if (initialImage)
+            if (activeImage)
             {
                 movementImageToggle.SetActiveToggle();
                 return;
@@ -111,11 +110,11 @@ namespace Priralio.VBook
         }
 
         /// <summary>
-        /// Same inverted mapping: true shows the active image.
+        /// True shows the active image.
         /// </summary>
-        public void SetAudiobookImageState(bool initialImage)
+        public void SetAudiobookImageState(bool activeImage)
         {
-            if (initialImage)
+            if (activeImage)
             {
                 audiobookImageToggle.SetActiveToggle();
                 return;
@@ -124,11 +123,11 @@ namespace Priralio.VBook
         }
 
         /// <summary>
-        /// Same inverted mapping: true shows the active image.
+        /// True shows the active image.
         /// </summary>
-        public void SetMusicImageState(bool initialImage)
+        public void SetMusicImageState(bool activeImage)
         {
-            if (initialImage)
+            if (activeImage)
             {
                 musicImageToggle.SetActiveToggle();
                 return;
@@ -137,11 +136,11 @@ namespace Priralio.VBook
         }
 
         /// <summary>
-        /// Same inverted mapping: true shows the active image.
+        /// True shows the active image.
         /// </summary>
-        public void SetReaderImageToggle(bool initialImage)
+        public void SetReaderImageToggle(bool activeImage)
         {
-            if (initialImage)
+            if (activeImage)
             {
                 readerImageToggle.SetActiveToggle();
                 return;
