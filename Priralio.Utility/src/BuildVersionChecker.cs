@@ -17,10 +17,10 @@ namespace Priralio.Utility
                 // System.Version compares part by part as numbers, so 1.2.0 is older than 1.10 (2
                 // < 10). A single part such as "1" throws ArgumentException, a part such as "a" or one
                 // too large for an int throws FormatException or OverflowException.
-                System.Version v1 = new System.Version(actualVersion);
-                System.Version v2 = new System.Version(version);
+                System.Version currentVersion = new System.Version(actualVersion);
+                System.Version specifiedVersion = new System.Version(version);
 
-                if (v1.CompareTo(v2) < 0)
+                if (currentVersion.CompareTo(specifiedVersion) < 0)
                 {
                     if (debug)
                     {
