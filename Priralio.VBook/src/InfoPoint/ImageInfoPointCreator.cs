@@ -37,7 +37,7 @@ namespace Priralio.VBook.InfoPoint
             RotateInfoPointTowards(Vector3.zero, infoPoint);
             // The texture goes on the first Renderer found in the prefab or its children.
             Renderer renderer = infoPoint.GetComponentInChildren<Renderer>();
-            infoPointPrefabs.Add(infoPoint);
+            infoPoints.Add(infoPoint);
 
             // Reading material gives this instance its own copy, so points do not share one
             // texture.
@@ -49,9 +49,9 @@ namespace Priralio.VBook.InfoPoint
         {
             // Each point's own material copy and its texture go with the point, or they would stay
             // in memory.
-            for (int i = 0; i < infoPointPrefabs.Count; i++)
+            for (int i = 0; i < infoPoints.Count; i++)
             {
-                Material material = infoPointPrefabs[i].GetComponentInChildren<Renderer>().material;
+                Material material = infoPoints[i].GetComponentInChildren<Renderer>().material;
                 Destroy(material.mainTexture);
                 Destroy(material);
             }

@@ -11,7 +11,7 @@ namespace Priralio.VBook.InfoPoint{
         [SerializeField] protected GameObject infoPointPrefab;
         [SerializeField] protected Transform infoPointParent;
 
-        protected List<GameObject> infoPointPrefabs = new List<GameObject>();
+        protected List<GameObject> infoPoints = new List<GameObject>();
 
         public void RotateInfoPointTowards(Vector3 targetPoint, GameObject infoPoint)
         {
@@ -22,12 +22,12 @@ namespace Priralio.VBook.InfoPoint{
         }
 
         public virtual void DeleteInfoPoints(){
-            for (int i = 0; i < infoPointPrefabs.Count; i++)
+            for (int i = 0; i < infoPoints.Count; i++)
             {
-                Destroy(infoPointPrefabs[i]);
+                Destroy(infoPoints[i]);
             }
             // Cleared after destroying so the list never holds references to destroyed objects.
-            infoPointPrefabs.Clear();
+            infoPoints.Clear();
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Priralio.VBook.InfoPoint
             infoPoint.transform.position = position;
             RotateInfoPointTowards(Vector3.zero, infoPoint);
 
-            infoPointPrefabs.Add(infoPoint);
+            infoPoints.Add(infoPoint);
             
             player.url = filePath;
             player.Prepare();
