@@ -79,9 +79,8 @@ namespace Priralio.VBook
 
         private Texture2D GetTexture2D(byte[] imageData)
         {
-            TextureFormat format = TextureFormat.RGBA32;
             // The 2x2 size is a placeholder; LoadImage resizes the texture to the image.
-            Texture2D texture = new Texture2D(2, 2, format, false);
+            Texture2D texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
             texture.LoadImage(imageData);
             
             return texture;
